@@ -10,5 +10,5 @@ public interface IDesktopNotifier
     /// <summary>
     /// onClick runs when the user clicks the notification.
     /// </summary>
-    void Show(string title, string body, Action onClick);
+    void Show(string title, string body, Action? onClick);
 }

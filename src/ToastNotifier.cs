@@ -30,7 +30,7 @@ namespace Lordador.NativeShell.Desktop
             };
         }
 
-        public void Show(string title, string body, Action onClick)
+        public void Show(string title, string body, Action? onClick)
         {
             // A fresh "N" GUID per toast keeps ids unique, so a click never runs another toast's
             // action.
