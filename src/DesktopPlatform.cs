@@ -16,6 +16,16 @@ public class DesktopPlatform(IDesktopNotifier notifier)
 
     public void Report(string message) => ShellLog.Write(message);
 
+    public void Open(ShellOptions options, Uri page)
+    {
+        // An app page opens inside the shell window; any other address goes to the
+        // system browser.
+        if (options.IsAppPage(page))
+            Window?.Reveal(page);
+        else
+            OpenExternal(page);
+    }
+
     /// <summary>
     /// Opens the page in the system browser; on Linux .NET hands it to xdg-open.
     /// </summary>

@@ -29,16 +29,14 @@ public class ShellApplication(ShellOptions options, DesktopPlatform platform, st
     }
 
     /// <summary>
-    /// Null only brings the window up. A text is taken relative to Home, so "/page" is an app page;
-    /// an app page opens in the window, any other address in the system browser.
+    /// Null only brings the window up. A text is taken relative to Home, so "/page" is an app page,
+    /// and opens as the update notification's click does.
     /// </summary>
     private void Open(string? text)
     {
         if (text is null || !Uri.TryCreate(options.App.Home, text, out var page))
             platform.Window?.Reveal(null);
-        else if (options.IsAppPage(page))
-            platform.Window?.Reveal(page);
         else
-            platform.OpenExternal(page);
+            platform.Open(options, page);
     }
 }

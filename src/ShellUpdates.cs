@@ -42,15 +42,7 @@ public static class ShellUpdates
             platform.Announce(
                 options.Texts.UpdateAvailableTitle,
                 options.Texts.UpdateAvailableBody,
-                page is null ? null : () => Dispatcher.UIThread.Post(() =>
-                {
-                    // An app page opens inside the shell window; any other address goes to the
-                    // system browser.
-                    if (options.IsAppPage(page))
-                        platform.Window?.Reveal(page);
-                    else
-                        platform.OpenExternal(page);
-                }));
+                page is null ? null : () => Dispatcher.UIThread.Post(() => platform.Open(options, page)));
         }
         //A company network blocks these reads now and then; a failed banner is not worth a
         //startup exception, so the attempt is logged and the shell goes on without one.
