@@ -19,11 +19,9 @@ namespace Lordador.NativeShell.Desktop
             ToastNotificationManagerCompat.OnActivated += activation =>
             {
                 ToastArguments args = ToastArguments.Parse(activation.Argument);
-                string id;
-                System.Action action;
                 // TryRemove makes each action run at most once, even if the same toast is
                 // activated again; ids without a recorded action do nothing.
-                if (args.TryGetValue(ClickKey, out id) && Clicks.TryRemove(id, out action))
+                if (args.TryGetValue(ClickKey, out var id) && Clicks.TryRemove(id, out var action))
                 {
                     action();
                 }
