@@ -125,7 +125,7 @@ public static class SingleInstance
                         // launches for more than 2 s.
                         using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(2));
                         using var reader = new StreamReader(new NetworkStream(client), Encoding.UTF8);
-                        var line = (await reader.ReadLineAsync(timeout.Token))!;
+                        var line = await reader.ReadLineAsync(timeout.Token);
                         // Runs on a thread-pool thread, not the UI thread.
                         received(line == Activate ? null : line);
                     }
