@@ -1,4 +1,3 @@
-using Lordador.NativeShell.Desktop;
 using Xunit;
 
 namespace Lordador.NativeShell.Desktop.Tests;

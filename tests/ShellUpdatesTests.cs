@@ -1,7 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using Lordador.NativeShell.Desktop;
 using Xunit;
 
 namespace Lordador.NativeShell.Desktop.Tests;

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using Lordador.NativeShell.Desktop;
 using Xunit;
 
 namespace Lordador.NativeShell.Desktop.Tests;
